@@ -325,9 +325,7 @@ namespace SDTRating
 			}
 			else
 			{
-				// Image.Save without a format argument writes PNG data even when the name ends in
-				// .bmp.
-				pictureBox1.Image.Save(saveFileDialog1.FileName);
+				pictureBox1.Image.Save(saveFileDialog1.FileName, System.Drawing.Imaging.ImageFormat.Bmp);
 				str = saveFileDialog1.FileName + " was saved.";
 				MessageBox.Show(str);
 			}
