@@ -251,8 +251,8 @@ namespace SDTRating
 				fa = fa + Module1.ft[i];
 				h = h + Module1.fs[i];
 			}
-			// The marker radius is 1% of the axis length in pixels.
-			rad = xpos(0.01) - xpos(0.0);
+			// The marker radius is 1% of the axis length in pixels, and at least one pixel.
+			rad = Math.Max(1, xpos(0.01) - xpos(0.0));
 			pictureBox1.Image = (Image)pictureBox1.Image;
 			// Cumulating from the last category down gives fu - 1 points. Adding the final
 			// category would always give (1, 1), so it is skipped.

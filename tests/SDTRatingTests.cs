@@ -120,6 +120,27 @@ namespace SDTRating.Tests
 			}
 		}
 
+		// With the fit set to the chance line, only the observed circles can draw above it:
+		// hits outrun false alarms in these data, so a circle below the line is mirrored.
+		[Fact]
+		public void RocCirclesSitAboveTheChanceLine()
+		{
+			DispMCMC cf = SampleKnown();
+			Module1.fo = 0;
+			Module1.fn = 1;
+			Call(cf, "Draw_ROC");
+			Bitmap bm = (Bitmap)((PictureBox)Field(cf, "pictureBox1")).Image;
+			int x0 = (int)Field(cf, "x0"), y0 = (int)Field(cf, "y0"), gw = (int)Field(cf, "gw"), dark = 0;
+			for (int x = x0 + 2; x < x0 + gw - 2; x++)
+			{
+				for (int y = y0 - gw + 2; y < y0 - (x - x0) - 4; y++)
+				{
+					dark += bm.GetPixel(x, y).GetBrightness() < 0.5 ? 1 : 0;
+				}
+			}
+			Assert.InRange(dark, 10, 1000);
+		}
+
 		[Theory]
 		[InlineData("Draw_ROC")]
 		[InlineData("Draw_d_distri")]
