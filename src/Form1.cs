@@ -149,6 +149,7 @@ namespace SDTRating
 			if (Module1.fu < 3)
 			{
 				ii = Module1.fu;
+				sr.Close();
 				MessageBox.Show("NCat = " + ii.ToString() + "... NCat should be larger than 2.");
 				return;
 			}
@@ -179,6 +180,7 @@ namespace SDTRating
 					*((double*)Module1.fs + (Module1.fu - i - 1)) = int.Parse(SeekStr(buff, i));
 				}
 			}
+			sr.Close();
 			cf = new DispMCMC();
 			cf.Show();
 			// The window is shown before the sampling runs, so the form exists for any drawing it
