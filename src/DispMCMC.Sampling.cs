@@ -183,6 +183,7 @@ namespace SDTRating
 			SizeF sz;
 			height = pictureBox1.Height;
 			width = pictureBox1.Width;
+			if (pictureBox1.Image != null) pictureBox1.Image.Dispose();
 			pictureBox1.Image = new Bitmap(width, height);
 			g = Graphics.FromImage(pictureBox1.Image);
 			bgBrush = new SolidBrush(Color.White);
@@ -228,6 +229,11 @@ namespace SDTRating
 			str = hi.ToString("F2");
 			sz = g.MeasureString(str, fnt);
 			g.DrawString(str, fnt, brs, (float)(xpos(1) - sz.Width / 2.0), (float)ypos(-0.02));
+			fnt.Dispose();
+			brs.Dispose();
+			bgBrush.Dispose();
+			pen.Dispose();
+			g.Dispose();
 		}
 	}
 }

@@ -223,6 +223,7 @@ namespace SDTRating
 			Brush bgBrush;
 			height = pictureBox1.Height;
 			width = pictureBox1.Width;
+			if (pictureBox1.Image != null) pictureBox1.Image.Dispose();
 			pictureBox1.Image = new Bitmap(width, height);
 			g = Graphics.FromImage(pictureBox1.Image);
 			bgBrush = new SolidBrush(Color.White);
@@ -304,6 +305,7 @@ namespace SDTRating
 			SizeF szph = g.MeasureString(str, fnt);
 			g.DrawString(str, fnt, brs, (float)(xpos(-0.01) - szph.Width), (float)((float)ypos(1) - szpv.Height / 2.0));
 
+			fnt.Dispose();
 			fnt = new Font("Century Gothic", (float)(ypos(0) - ypos(0.03)));
 			double dd = Module1.fo;
 			str = "d' = " +					 dd.ToString("F2");
@@ -311,6 +313,11 @@ namespace SDTRating
 			double sd = Module1.fn;
 			str = "sd(signal) = " + sd.ToString("F2");
 			g.DrawString(str, fnt, brs, (float)xpos(0.5), (float)ypos(0.25));
+			fnt.Dispose();
+			brs.Dispose();
+			bgBrush.Dispose();
+			pen.Dispose();
+			g.Dispose();
 		}
 		private void buttonSave_Click(object sender, System.EventArgs e)
 		{
