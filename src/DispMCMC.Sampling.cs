@@ -25,16 +25,16 @@ namespace SDTRating
 
 			NSimu = 10000;
 			nb = 5000;
-			np = Module1.fu + 1;
+			np = Module1.NCat + 1;
 			// th[0] is d', th[1] the sd of the signal distribution, th[2 + k] the criterion k.
 			th = new double[np];
 			step = new double[np];
 			acc = new int[np];
 			th[0] = 1.0;
 			th[1] = 1.0;
-			for (k = 0; k < Module1.fu - 1; k++)
+			for (k = 0; k < Module1.NCat - 1; k++)
 			{
-				th[2 + k] = -1.0 + 3.0 * k / (Module1.fu - 2);
+				th[2 + k] = -1.0 + 3.0 * k / (Module1.NCat - 2);
 			}
 			for (j = 0; j < np; j++)
 			{
@@ -42,8 +42,8 @@ namespace SDTRating
 			}
 			dd = new double[NSimu];
 			sg = new double[NSimu];
-			ki = new double[Module1.fu - 1][];
-			for (k = 0; k < Module1.fu - 1; k++)
+			ki = new double[Module1.NCat - 1][];
+			for (k = 0; k < Module1.NCat - 1; k++)
 			{
 				ki[k] = new double[NSimu];
 			}
@@ -79,20 +79,20 @@ namespace SDTRating
 				{
 					dd[i - nb] = th[0];
 					sg[i - nb] = th[1];
-					for (k = 0; k < Module1.fu - 1; k++)
+					for (k = 0; k < Module1.NCat - 1; k++)
 					{
 						ki[k][i - nb] = th[2 + k];
 					}
 				}
 			}
 
-			Module1.fm = (double*)Module1.@new((uint)((Module1.fu - 1) * sizeof(double)));
+			Module1.criteria = (double*)Module1.@new((uint)((Module1.NCat - 1) * sizeof(double)));
 			str = "Posterior of " + NSimu.ToString() + " draws\nmean, SD, 2.5%, 97.5%\n";
-			str += Summary("d'", dd, out Module1.fo);
-			str += Summary("sd(signal)", sg, out Module1.fn);
-			for (k = 0; k < Module1.fu - 1; k++)
+			str += Summary("d'", dd, out Module1.dPrime);
+			str += Summary("sd(signal)", sg, out Module1.sdSignal);
+			for (k = 0; k < Module1.NCat - 1; k++)
 			{
-				str += Summary("k" + (k + 1).ToString(), ki[k], out Module1.fm[k]);
+				str += Summary("k" + (k + 1).ToString(), ki[k], out Module1.criteria[k]);
 			}
 			richTextBox1.Text = str;
 			Draw_d_distri();
@@ -107,12 +107,12 @@ namespace SDTRating
 			int k;
 			double lo, hi, s;
 			s = 0;
-			for (k = 0; k < Module1.fu; k++)
+			for (k = 0; k < Module1.NCat; k++)
 			{
 				lo = k == 0 ? double.NegativeInfinity : th[k + 1];
-				hi = k == Module1.fu - 1 ? double.PositiveInfinity : th[k + 2];
-				s += Module1.fs[k] * Math.Log(Module1.lh(hi) - Module1.lh(lo));
-				s += Module1.ft[k] * Math.Log(Module1.lh((hi - th[0]) / th[1]) - Module1.lh((lo - th[0]) / th[1]));
+				hi = k == Module1.NCat - 1 ? double.PositiveInfinity : th[k + 2];
+				s += Module1.noiseCounts[k] * Math.Log(Module1.lh(hi) - Module1.lh(lo));
+				s += Module1.signalCounts[k] * Math.Log(Module1.lh((hi - th[0]) / th[1]) - Module1.lh((lo - th[0]) / th[1]));
 			}
 			return s;
 		}

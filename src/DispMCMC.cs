@@ -247,26 +247,26 @@ namespace SDTRating
 			prev = 0;
 			// Totals per trial type become the denominators that turn cumulative counts into
 			// proportions.
-			for (i = 0; i < Module1.fu; i++)
+			for (i = 0; i < Module1.NCat; i++)
 			{
-				fa = fa + Module1.ft[i];
-				h = h + Module1.fs[i];
+				fa = fa + Module1.signalCounts[i];
+				h = h + Module1.noiseCounts[i];
 			}
 			// The marker radius is 1% of the axis length in pixels, and at least one pixel.
 			rad = Math.Max(1, xpos(0.01) - xpos(0.0));
 			pictureBox1.Image = (Image)pictureBox1.Image;
-			// Cumulating from the last category down gives fu - 1 points. Adding the final
+			// Cumulating from the last category down gives NCat - 1 points. Adding the final
 			// category would always give (1, 1), so it is skipped.
-			for (i = 0; i < Module1.fu - 1; i++)
+			for (i = 0; i < Module1.NCat - 1; i++)
 			{
-				aFA = aFA + Module1.fs[Module1.fu - i - 1] / h;
+				aFA = aFA + Module1.noiseCounts[Module1.NCat - i - 1] / h;
 				xx = aFA;
-				prev = prev + Module1.ft[Module1.fu - i - 1] / fa;
+				prev = prev + Module1.signalCounts[Module1.NCat - i - 1] / fa;
 				yy = prev;
 				g.DrawEllipse(pen, xpos(xx) - rad, ypos(yy) - rad, rad * 2, rad * 2);
-				// Squares mark the fitted points at each criterion fm[i], shown beside the
+				// Squares mark the fitted points at criteria[i], shown beside the
 				// observed circles.
-				g.DrawRectangle(pen, xpos(1 - Module1.lh(Module1.fm[i])) - rad, ypos(1 - Module1.lh((Module1.fm[i] - Module1.fo) / Module1.fn)) - rad, rad * 2, rad * 2);
+				g.DrawRectangle(pen, xpos(1 - Module1.lh(Module1.criteria[i])) - rad, ypos(1 - Module1.lh((Module1.criteria[i] - Module1.dPrime) / Module1.sdSignal)) - rad, rad * 2, rad * 2);
 			}
 			pen.SetLineCap(System.Drawing.Drawing2D.LineCap.Round,
 			  System.Drawing.Drawing2D.LineCap.Round,
@@ -278,10 +278,10 @@ namespace SDTRating
 			{
 				z = x / 100.0;
 				xx = 1 - Module1.lh(z);
-				yp1 = 1 - Module1.lh((z - Module1.fo) / Module1.fn);
+				yp1 = 1 - Module1.lh((z - Module1.dPrime) / Module1.sdSignal);
 				z = (x + 1.0) / 100.0;
 				xp = 1 - Module1.lh(z);
-				yp = 1 - Module1.lh((z - Module1.fo) / Module1.fn);
+				yp = 1 - Module1.lh((z - Module1.dPrime) / Module1.sdSignal);
 				g.DrawLine(pen, xpos(xx), ypos(yp1), xpos(xp), ypos(yp));
 			}
 			// The font height equals 4% of the axis in pixels, so the labels scale with the
@@ -307,10 +307,10 @@ namespace SDTRating
 
 			fnt.Dispose();
 			fnt = new Font("Century Gothic", (float)(ypos(0) - ypos(0.03)));
-			double dd = Module1.fo;
+			double dd = Module1.dPrime;
 			str = "d' = " +					 dd.ToString("F2");
 			g.DrawString(str, fnt, brs, (float)xpos(0.5), (float)ypos(0.3));
-			double sd = Module1.fn;
+			double sd = Module1.sdSignal;
 			str = "sd(signal) = " + sd.ToString("F2");
 			g.DrawString(str, fnt, brs, (float)xpos(0.5), (float)ypos(0.25));
 			fnt.Dispose();

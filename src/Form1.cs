@@ -145,10 +145,10 @@ namespace SDTRating
 
 			buff = sr.ReadLine();
 			// The first token is the number of categories. At least 3 are required.
-			Module1.fu = int.Parse(SeekStr(buff, 0));
-			if (Module1.fu < 3)
+			Module1.NCat = int.Parse(SeekStr(buff, 0));
+			if (Module1.NCat < 3)
 			{
-				ii = Module1.fu;
+				ii = Module1.NCat;
 				sr.Close();
 				MessageBox.Show("NCat = " + ii.ToString() + "... NCat should be larger than 2.");
 				return;
@@ -156,28 +156,28 @@ namespace SDTRating
 
 			unsafe
 			{
-				Module1.ft = (double*)Module1.@new((uint)((Module1.fu) * sizeof(double))); ;
+				Module1.signalCounts = (double*)Module1.@new((uint)((Module1.NCat) * sizeof(double))); ;
 
-				Module1.fs = (double*)Module1.@new((uint)((Module1.fu) * sizeof(double))); ;
+				Module1.noiseCounts = (double*)Module1.@new((uint)((Module1.NCat) * sizeof(double))); ;
 			}
 
 			buff = sr.ReadLine();
 			// Counts are stored in reverse order, so the first value in the file goes to the last
 			// index.
-			for (i = 0; i < Module1.fu; i++)
+			for (i = 0; i < Module1.NCat; i++)
 			{
 				unsafe
 				{
-					*((double*)Module1.ft + (Module1.fu - i - 1)) = int.Parse(SeekStr(buff, i));
+					*((double*)Module1.signalCounts + (Module1.NCat - i - 1)) = int.Parse(SeekStr(buff, i));
 				}
 			}
 
 			buff = sr.ReadLine();
-			for (i = 0; i < Module1.fu; i++)
+			for (i = 0; i < Module1.NCat; i++)
 			{
 				unsafe
 				{
-					*((double*)Module1.fs + (Module1.fu - i - 1)) = int.Parse(SeekStr(buff, i));
+					*((double*)Module1.noiseCounts + (Module1.NCat - i - 1)) = int.Parse(SeekStr(buff, i));
 				}
 			}
 			sr.Close();

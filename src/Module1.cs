@@ -8,15 +8,15 @@ namespace SDTRating
 	/// </summary>
 	public static unsafe class Module1
 	{
-		// The number of rating categories; index fu - 1 is the highest rating.
-		public static int fu;
-		// Counts per category of the signal trials (ft) and of the noise trials (fs).
-		public static double* ft;
-		public static double* fs;
-		// d', the sd of the signal distribution and the fu - 1 criteria.
-		public static double fo;
-		public static double fn;
-		public static double* fm;
+		// The number of rating categories; index NCat - 1 is the highest rating.
+		public static int NCat;
+		// Counts per category of the signal trials and of the noise trials.
+		public static double* signalCounts;
+		public static double* noiseCounts;
+		// d', the sd of the signal distribution and the NCat - 1 criteria.
+		public static double dPrime;
+		public static double sdSignal;
+		public static double* criteria;
 
 		public static void* @new(uint bytes)
 		{

@@ -53,7 +53,7 @@ namespace SDTRating.Tests
 			Answer(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../example.txt"));
 			Call(f, "buttonGO_Click", null, EventArgs.Empty);
 			DispMCMC cf = (DispMCMC)Field(f, "cf");
-			Assert.Equal(5, Module1.fu);
+			Assert.Equal(5, Module1.NCat);
 			Assert.Matches("d'.*sd\\(signal\\).*k1.*k2.*k3.*k4", ((RichTextBox)Field(cf, "richTextBox1")).Text.Replace("\n", " "));
 			Assert.NotNull(((PictureBox)Field(cf, "pictureBox1")).Image);
 			Answer(bmp, null);
@@ -95,13 +95,13 @@ namespace SDTRating.Tests
 		static unsafe DispMCMC SampleKnown()
 		{
 			double[] c = { double.NegativeInfinity, -0.5, 0.5, 1.5, 2.5, double.PositiveInfinity };
-			Module1.fu = 5;
-			Module1.ft = (double*)Module1.@new(5 * sizeof(double));
-			Module1.fs = (double*)Module1.@new(5 * sizeof(double));
+			Module1.NCat = 5;
+			Module1.signalCounts = (double*)Module1.@new(5 * sizeof(double));
+			Module1.noiseCounts = (double*)Module1.@new(5 * sizeof(double));
 			for (int k = 0; k < 5; k++)
 			{
-				Module1.fs[k] = Math.Round(5000 * (Module1.lh(c[k + 1]) - Module1.lh(c[k])));
-				Module1.ft[k] = Math.Round(5000 * (Module1.lh((c[k + 1] - 1.5) / 1.25) - Module1.lh((c[k] - 1.5) / 1.25)));
+				Module1.noiseCounts[k] = Math.Round(5000 * (Module1.lh(c[k + 1]) - Module1.lh(c[k])));
+				Module1.signalCounts[k] = Math.Round(5000 * (Module1.lh((c[k + 1] - 1.5) / 1.25) - Module1.lh((c[k] - 1.5) / 1.25)));
 			}
 			DispMCMC cf = new DispMCMC();
 			cf.do_MCMC();
@@ -112,11 +112,11 @@ namespace SDTRating.Tests
 		public unsafe void DoMcmcRecoversKnownParameters()
 		{
 			SampleKnown();
-			Assert.InRange(Module1.fo, 1.4, 1.6);
-			Assert.InRange(Module1.fn, 1.15, 1.35);
+			Assert.InRange(Module1.dPrime, 1.4, 1.6);
+			Assert.InRange(Module1.sdSignal, 1.15, 1.35);
 			for (int k = 0; k < 4; k++)
 			{
-				Assert.InRange(Module1.fm[k], k - 0.6, k - 0.4);
+				Assert.InRange(Module1.criteria[k], k - 0.6, k - 0.4);
 			}
 		}
 
@@ -126,8 +126,8 @@ namespace SDTRating.Tests
 		public void RocCirclesSitAboveTheChanceLine()
 		{
 			DispMCMC cf = SampleKnown();
-			Module1.fo = 0;
-			Module1.fn = 1;
+			Module1.dPrime = 0;
+			Module1.sdSignal = 1;
 			Call(cf, "Draw_ROC");
 			Bitmap bm = (Bitmap)((PictureBox)Field(cf, "pictureBox1")).Image;
 			int x0 = (int)Field(cf, "x0"), y0 = (int)Field(cf, "y0"), gw = (int)Field(cf, "gw"), dark = 0;
