@@ -111,8 +111,8 @@ namespace SDTRating
 			{
 				lo = k == 0 ? double.NegativeInfinity : th[k + 1];
 				hi = k == Module1.NCat - 1 ? double.PositiveInfinity : th[k + 2];
-				s += Module1.noiseCounts[k] * Math.Log(Module1.lh(hi) - Module1.lh(lo));
-				s += Module1.signalCounts[k] * Math.Log(Module1.lh((hi - th[0]) / th[1]) - Module1.lh((lo - th[0]) / th[1]));
+				s += Module1.noiseCounts[k] * Math.Log(Module1.NormalCdf(hi) - Module1.NormalCdf(lo));
+				s += Module1.signalCounts[k] * Math.Log(Module1.NormalCdf((hi - th[0]) / th[1]) - Module1.NormalCdf((lo - th[0]) / th[1]));
 			}
 			return s;
 		}

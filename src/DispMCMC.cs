@@ -266,7 +266,7 @@ namespace SDTRating
 				g.DrawEllipse(pen, xpos(xx) - rad, ypos(yy) - rad, rad * 2, rad * 2);
 				// Squares mark the fitted points at criteria[i], shown beside the
 				// observed circles.
-				g.DrawRectangle(pen, xpos(1 - Module1.lh(Module1.criteria[i])) - rad, ypos(1 - Module1.lh((Module1.criteria[i] - Module1.dPrime) / Module1.sdSignal)) - rad, rad * 2, rad * 2);
+				g.DrawRectangle(pen, xpos(1 - Module1.NormalCdf(Module1.criteria[i])) - rad, ypos(1 - Module1.NormalCdf((Module1.criteria[i] - Module1.dPrime) / Module1.sdSignal)) - rad, rad * 2, rad * 2);
 			}
 			pen.SetLineCap(System.Drawing.Drawing2D.LineCap.Round,
 			  System.Drawing.Drawing2D.LineCap.Round,
@@ -277,11 +277,11 @@ namespace SDTRating
 			for (x = 500; x > -500; x--)
 			{
 				z = x / 100.0;
-				xx = 1 - Module1.lh(z);
-				yp1 = 1 - Module1.lh((z - Module1.dPrime) / Module1.sdSignal);
+				xx = 1 - Module1.NormalCdf(z);
+				yp1 = 1 - Module1.NormalCdf((z - Module1.dPrime) / Module1.sdSignal);
 				z = (x + 1.0) / 100.0;
-				xp = 1 - Module1.lh(z);
-				yp = 1 - Module1.lh((z - Module1.dPrime) / Module1.sdSignal);
+				xp = 1 - Module1.NormalCdf(z);
+				yp = 1 - Module1.NormalCdf((z - Module1.dPrime) / Module1.sdSignal);
 				g.DrawLine(pen, xpos(xx), ypos(yp1), xpos(xp), ypos(yp));
 			}
 			// The font height equals 4% of the axis in pixels, so the labels scale with the

@@ -27,7 +27,7 @@ namespace SDTRating
 		/// The standard normal cumulative distribution function (Abramowitz and Stegun 26.2.17,
 		/// error below 7.5e-8).
 		/// </summary>
-		public static double lh(double z)
+		public static double NormalCdf(double z)
 		{
 			double t, p;
 			t = 1.0 / (1.0 + 0.2316419 * Math.Abs(z));

@@ -82,12 +82,12 @@ namespace SDTRating.Tests
 		}
 
 		[Fact]
-		public void LhIsTheNormalCdf()
+		public void NormalCdfMatchesTableValues()
 		{
-			Assert.Equal(0.5, Module1.lh(0), 1e-7);
-			Assert.Equal(0.975, Module1.lh(1.959963985), 1e-7);
-			Assert.Equal(0.0013498980, Module1.lh(-3), 1e-7);
-			Assert.Equal(0.9999997133, Module1.lh(5), 1e-7);
+			Assert.Equal(0.5, Module1.NormalCdf(0), 1e-7);
+			Assert.Equal(0.975, Module1.NormalCdf(1.959963985), 1e-7);
+			Assert.Equal(0.0013498980, Module1.NormalCdf(-3), 1e-7);
+			Assert.Equal(0.9999997133, Module1.NormalCdf(5), 1e-7);
 		}
 
 		// Expected counts of 5000 trials of each kind under d' = 1.5, sd = 1.25 and the criteria
@@ -100,8 +100,8 @@ namespace SDTRating.Tests
 			Module1.noiseCounts = (double*)Module1.@new(5 * sizeof(double));
 			for (int k = 0; k < 5; k++)
 			{
-				Module1.noiseCounts[k] = Math.Round(5000 * (Module1.lh(c[k + 1]) - Module1.lh(c[k])));
-				Module1.signalCounts[k] = Math.Round(5000 * (Module1.lh((c[k + 1] - 1.5) / 1.25) - Module1.lh((c[k] - 1.5) / 1.25)));
+				Module1.noiseCounts[k] = Math.Round(5000 * (Module1.NormalCdf(c[k + 1]) - Module1.NormalCdf(c[k])));
+				Module1.signalCounts[k] = Math.Round(5000 * (Module1.NormalCdf((c[k + 1] - 1.5) / 1.25) - Module1.NormalCdf((c[k] - 1.5) / 1.25)));
 			}
 			DispMCMC cf = new DispMCMC();
 			cf.do_MCMC();
