@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Runtime.InteropServices;
 
 namespace SDTRating
 {
@@ -86,7 +87,7 @@ namespace SDTRating
 				}
 			}
 
-			Module1.criteria = (double*)Module1.@new((uint)((Module1.NCat - 1) * sizeof(double)));
+			Module1.criteria = (double*)Marshal.AllocHGlobal((Module1.NCat - 1) * sizeof(double));
 			str = "Posterior of " + NSimu.ToString() + " draws\nmean, SD, 2.5%, 97.5%\n";
 			str += Summary("d'", dd, out Module1.dPrime);
 			str += Summary("sd(signal)", sg, out Module1.sdSignal);

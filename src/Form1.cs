@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace SDTRating
@@ -156,9 +157,9 @@ namespace SDTRating
 
 			unsafe
 			{
-				Module1.signalCounts = (double*)Module1.@new((uint)((Module1.NCat) * sizeof(double))); ;
+				Module1.signalCounts = (double*)Marshal.AllocHGlobal(Module1.NCat * sizeof(double));
 
-				Module1.noiseCounts = (double*)Module1.@new((uint)((Module1.NCat) * sizeof(double))); ;
+				Module1.noiseCounts = (double*)Marshal.AllocHGlobal(Module1.NCat * sizeof(double));
 			}
 
 			buff = sr.ReadLine();

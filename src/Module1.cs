@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 
 namespace SDTRating
 {
@@ -17,11 +16,6 @@ namespace SDTRating
 		public static double dPrime;
 		public static double sdSignal;
 		public static double* criteria;
-
-		public static void* @new(uint bytes)
-		{
-			return (void*)Marshal.AllocHGlobal((int)bytes);
-		}
 
 		/// <summary>
 		/// The standard normal cumulative distribution function (Abramowitz and Stegun 26.2.17,

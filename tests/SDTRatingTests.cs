@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Xunit;
 
@@ -96,8 +97,8 @@ namespace SDTRating.Tests
 		{
 			double[] c = { double.NegativeInfinity, -0.5, 0.5, 1.5, 2.5, double.PositiveInfinity };
 			Module1.NCat = 5;
-			Module1.signalCounts = (double*)Module1.@new(5 * sizeof(double));
-			Module1.noiseCounts = (double*)Module1.@new(5 * sizeof(double));
+			Module1.signalCounts = (double*)Marshal.AllocHGlobal(5 * sizeof(double));
+			Module1.noiseCounts = (double*)Marshal.AllocHGlobal(5 * sizeof(double));
 			for (int k = 0; k < 5; k++)
 			{
 				Module1.noiseCounts[k] = Math.Round(5000 * (Module1.NormalCdf(c[k + 1]) - Module1.NormalCdf(c[k])));
