@@ -218,7 +218,7 @@ namespace SDTRating
 			double yp;
 			double yp1;
 			double xx;
-			double yy, fa, h, aFA, prev;
+			double yy, nSignal, nNoise, aFA, aH;
 			int width, height;
 			Brush bgBrush;
 			height = pictureBox1.Height;
@@ -241,16 +241,16 @@ namespace SDTRating
 			// The diagonal is the chance line, where hits equal false alarms.
 			g.DrawLine(pen, xpos(0.0), ypos(0.0), xpos(1.0), ypos(1.0));
 			this.Update();
-			fa = 0;
-			h = 0;
+			nSignal = 0;
+			nNoise = 0;
 			aFA = 0;
-			prev = 0;
+			aH = 0;
 			// Totals per trial type become the denominators that turn cumulative counts into
 			// proportions.
 			for (i = 0; i < Module1.NCat; i++)
 			{
-				fa = fa + Module1.signalCounts[i];
-				h = h + Module1.noiseCounts[i];
+				nSignal = nSignal + Module1.signalCounts[i];
+				nNoise = nNoise + Module1.noiseCounts[i];
 			}
 			// The marker radius is 1% of the axis length in pixels, and at least one pixel.
 			rad = Math.Max(1, xpos(0.01) - xpos(0.0));
@@ -259,10 +259,10 @@ namespace SDTRating
 			// category would always give (1, 1), so it is skipped.
 			for (i = 0; i < Module1.NCat - 1; i++)
 			{
-				aFA = aFA + Module1.noiseCounts[Module1.NCat - i - 1] / h;
+				aFA = aFA + Module1.noiseCounts[Module1.NCat - i - 1] / nNoise;
 				xx = aFA;
-				prev = prev + Module1.signalCounts[Module1.NCat - i - 1] / fa;
-				yy = prev;
+				aH = aH + Module1.signalCounts[Module1.NCat - i - 1] / nSignal;
+				yy = aH;
 				g.DrawEllipse(pen, xpos(xx) - rad, ypos(yy) - rad, rad * 2, rad * 2);
 				// Squares mark the fitted points at criteria[i], shown beside the
 				// observed circles.
