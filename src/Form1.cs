@@ -124,7 +124,7 @@ namespace SDTRating
 		private void buttonGO_Click(object sender, System.EventArgs e)
 		{
 			string buff;
-			int i, ii;
+			int i;
 			StreamReader sr = null;
 			buff = null;
 			openFileDialog1.Title = "Input Data File";
@@ -149,9 +149,8 @@ namespace SDTRating
 			Module1.NCat = int.Parse(SeekStr(buff, 0));
 			if (Module1.NCat < 3)
 			{
-				ii = Module1.NCat;
 				sr.Close();
-				MessageBox.Show("NCat = " + ii.ToString() + "... NCat should be larger than 2.");
+				MessageBox.Show("NCat = " + Module1.NCat.ToString() + "... NCat should be larger than 2.");
 				return;
 			}
 
@@ -169,7 +168,7 @@ namespace SDTRating
 			{
 				unsafe
 				{
-					*((double*)Module1.signalCounts + (Module1.NCat - i - 1)) = int.Parse(SeekStr(buff, i));
+					Module1.signalCounts[Module1.NCat - i - 1] = int.Parse(SeekStr(buff, i));
 				}
 			}
 
@@ -178,7 +177,7 @@ namespace SDTRating
 			{
 				unsafe
 				{
-					*((double*)Module1.noiseCounts + (Module1.NCat - i - 1)) = int.Parse(SeekStr(buff, i));
+					Module1.noiseCounts[Module1.NCat - i - 1] = int.Parse(SeekStr(buff, i));
 				}
 			}
 			sr.Close();
