@@ -220,16 +220,16 @@ namespace SDTRating
 				}
 			}
 			g.DrawLine(pen, xpos(0), ypos(0), xpos(1), ypos(0));
-			fnt = new Font("Century Gothic", (float)(ypos(0) - ypos(0.04)));
+			fnt = new Font("Century Gothic", ypos(0) - ypos(0.04));
 			brs = new SolidBrush(Color.Black);
 			sz = g.MeasureString(name, fnt);
-			g.DrawString(name, fnt, brs, (float)(xpos(0.5) - sz.Width / 2.0), (float)(ypos(1) - sz.Height));
+			g.DrawString(name, fnt, brs, (float)(xpos(0.5) - sz.Width / 2.0), ypos(1) - sz.Height);
 			str = lo.ToString("F2");
 			sz = g.MeasureString(str, fnt);
-			g.DrawString(str, fnt, brs, (float)(xpos(0) - sz.Width / 2.0), (float)ypos(-0.02));
+			g.DrawString(str, fnt, brs, (float)(xpos(0) - sz.Width / 2.0), ypos(-0.02));
 			str = hi.ToString("F2");
 			sz = g.MeasureString(str, fnt);
-			g.DrawString(str, fnt, brs, (float)(xpos(1) - sz.Width / 2.0), (float)ypos(-0.02));
+			g.DrawString(str, fnt, brs, (float)(xpos(1) - sz.Width / 2.0), ypos(-0.02));
 			fnt.Dispose();
 			brs.Dispose();
 			bgBrush.Dispose();

@@ -192,8 +192,7 @@ namespace SDTRating
 		/// </summary>
 		int xpos(double x)
 		{
-			int xp = (int)(x0 + x * gw);
-			return xp;
+			return (int)(x0 + x * gw);
 		}
 		/// <summary>
 		/// Screen y grows downward, so the value is subtracted from the baseline y0. For example,
@@ -201,8 +200,7 @@ namespace SDTRating
 		/// </summary>
 		int ypos(double y)
 		{
-			int yp = (int)(y0 - y * gh);
-			return yp;
+			return (int)(y0 - y * gh);
 		}
 		private unsafe void Draw_ROC()
 		{
@@ -217,8 +215,8 @@ namespace SDTRating
 			double xp;
 			double yp;
 			double yp1;
-			double xx;
-			double yy, nSignal, nNoise, aFA, aH;
+			double xp1;
+			double nSignal, nNoise, aFA, aH;
 			int width, height;
 			Brush bgBrush;
 			height = pictureBox1.Height;
@@ -254,16 +252,15 @@ namespace SDTRating
 			}
 			// The marker radius is 1% of the axis length in pixels, and at least one pixel.
 			rad = Math.Max(1, xpos(0.01) - xpos(0.0));
-			pictureBox1.Image = (Image)pictureBox1.Image;
+			// Setting the image again invalidates the box, so it repaints with the finished drawing.
+			pictureBox1.Image = pictureBox1.Image;
 			// Cumulating from the last category down gives NCat - 1 points. Adding the final
 			// category would always give (1, 1), so it is skipped.
 			for (i = 0; i < Module1.NCat - 1; i++)
 			{
 				aFA = aFA + Module1.noiseCounts[Module1.NCat - i - 1] / nNoise;
-				xx = aFA;
 				aH = aH + Module1.signalCounts[Module1.NCat - i - 1] / nSignal;
-				yy = aH;
-				g.DrawEllipse(pen, xpos(xx) - rad, ypos(yy) - rad, rad * 2, rad * 2);
+				g.DrawEllipse(pen, xpos(aFA) - rad, ypos(aH) - rad, rad * 2, rad * 2);
 				// Squares mark the fitted points at criteria[i], shown beside the
 				// observed circles.
 				g.DrawRectangle(pen, xpos(1 - Module1.NormalCdf(Module1.criteria[i])) - rad, ypos(1 - Module1.NormalCdf((Module1.criteria[i] - Module1.dPrime) / Module1.sdSignal)) - rad, rad * 2, rad * 2);
@@ -277,42 +274,38 @@ namespace SDTRating
 			for (x = 500; x > -500; x--)
 			{
 				z = x / 100.0;
-				xx = 1 - Module1.NormalCdf(z);
+				xp1 = 1 - Module1.NormalCdf(z);
 				yp1 = 1 - Module1.NormalCdf((z - Module1.dPrime) / Module1.sdSignal);
 				z = (x + 1.0) / 100.0;
 				xp = 1 - Module1.NormalCdf(z);
 				yp = 1 - Module1.NormalCdf((z - Module1.dPrime) / Module1.sdSignal);
-				g.DrawLine(pen, xpos(xx), ypos(yp1), xpos(xp), ypos(yp));
+				g.DrawLine(pen, xpos(xp1), ypos(yp1), xpos(xp), ypos(yp));
 			}
 			// The font height equals 4% of the axis in pixels, so the labels scale with the
 			// picture box.
-			fnt = new Font("Century Gothic", (float)(ypos(0) - ypos(0.04)));
+			fnt = new Font("Century Gothic", ypos(0) - ypos(0.04));
 			brs = new SolidBrush(Color.Black);
 			string str;
 			str = "P(FA)";
 			SizeF sz = g.MeasureString(str, fnt);
-			g.DrawString(str, fnt, brs, (float)((float)xpos(0.5) - sz.Width / 2.0), (float)ypos(-0.02));
+			g.DrawString(str, fnt, brs, (float)(xpos(0.5) - sz.Width / 2.0), ypos(-0.02));
 			str = "P(H)";
 			SizeF sz0 = g.MeasureString(str, fnt);
-			g.DrawString(str, fnt, brs, (float)(xpos(-0.01) - sz0.Width), (float)ypos(0.52));
+			g.DrawString(str, fnt, brs, xpos(-0.01) - sz0.Width, ypos(0.52));
 			str = "0";
 			SizeF szh = g.MeasureString(str, fnt);
-			g.DrawString(str, fnt, brs, (float)(xpos(-0.01) - szh.Width), (float)ypos(-0.01));
+			g.DrawString(str, fnt, brs, xpos(-0.01) - szh.Width, ypos(-0.01));
 			str = "1";
 			SizeF szv = g.MeasureString(str, fnt);
-			g.DrawString(str, fnt, brs, (float)((float)xpos(1) - szv.Width / 2.0), (float)ypos(-0.01));
-			SizeF szpv = g.MeasureString(str, fnt);
-			SizeF szph = g.MeasureString(str, fnt);
-			g.DrawString(str, fnt, brs, (float)(xpos(-0.01) - szph.Width), (float)((float)ypos(1) - szpv.Height / 2.0));
+			g.DrawString(str, fnt, brs, (float)(xpos(1) - szv.Width / 2.0), ypos(-0.01));
+			g.DrawString(str, fnt, brs, xpos(-0.01) - szv.Width, (float)(ypos(1) - szv.Height / 2.0));
 
 			fnt.Dispose();
-			fnt = new Font("Century Gothic", (float)(ypos(0) - ypos(0.03)));
-			double dd = Module1.dPrime;
-			str = "d' = " +					 dd.ToString("F2");
-			g.DrawString(str, fnt, brs, (float)xpos(0.5), (float)ypos(0.3));
-			double sd = Module1.sdSignal;
-			str = "sd(signal) = " + sd.ToString("F2");
-			g.DrawString(str, fnt, brs, (float)xpos(0.5), (float)ypos(0.25));
+			fnt = new Font("Century Gothic", ypos(0) - ypos(0.03));
+			str = "d' = " + Module1.dPrime.ToString("F2");
+			g.DrawString(str, fnt, brs, xpos(0.5), ypos(0.3));
+			str = "sd(signal) = " + Module1.sdSignal.ToString("F2");
+			g.DrawString(str, fnt, brs, xpos(0.5), ypos(0.25));
 			fnt.Dispose();
 			brs.Dispose();
 			bgBrush.Dispose();
