@@ -97,9 +97,9 @@ namespace SDTRating.Tests
 		{
 			double[] c = { double.NegativeInfinity, -0.5, 0.5, 1.5, 2.5, double.PositiveInfinity };
 			Module1.NCat = 5;
-			Module1.signalCounts = (double*)Marshal.AllocHGlobal(5 * sizeof(double));
-			Module1.noiseCounts = (double*)Marshal.AllocHGlobal(5 * sizeof(double));
-			for (int k = 0; k < 5; k++)
+			Module1.signalCounts = (double*)Marshal.AllocHGlobal(Module1.NCat * sizeof(double));
+			Module1.noiseCounts = (double*)Marshal.AllocHGlobal(Module1.NCat * sizeof(double));
+			for (int k = 0; k < Module1.NCat; k++)
 			{
 				Module1.noiseCounts[k] = Math.Round(5000 * (Module1.NormalCdf(c[k + 1]) - Module1.NormalCdf(c[k])));
 				Module1.signalCounts[k] = Math.Round(5000 * (Module1.NormalCdf((c[k + 1] - 1.5) / 1.25) - Module1.NormalCdf((c[k] - 1.5) / 1.25)));
@@ -115,7 +115,7 @@ namespace SDTRating.Tests
 			SampleKnown();
 			Assert.InRange(Module1.dPrime, 1.4, 1.6);
 			Assert.InRange(Module1.sdSignal, 1.15, 1.35);
-			for (int k = 0; k < 4; k++)
+			for (int k = 0; k < Module1.NCat - 1; k++)
 			{
 				Assert.InRange(Module1.criteria[k], k - 0.6, k - 0.4);
 			}
